@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonOpenOBJs : MonoBehaviour
+{
+    public GameObject[] copeneddObjs;
+    // Use this for initialization
+    void Start()
+    {
+        GetComponent<Button>().onClick.AddListener(CloseObj);
+    }
+    void CloseObj()
+    {
+        for (int i = 0; i < copeneddObjs.Length; i++)
+        {
+            copeneddObjs[i].SetActive(true);
+        }
+    }
+
+
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class DefaultWebInspectorControl : MonoBehaviour
+{
+    public DefaultWebDownLoad downLoadInfo;
+    #region  物体操作
+    public Transform Content;
+    void Start()
+    {
+    }
+
+    public void SearchIco(string name)
+    {
+        if (name == string.Empty)
+        {
+            for (int i = 0; i < Content.childCount; i++)
+            {
+                Content.GetChild(i).gameObject.SetActive(true);
+            }
+
+            return;
+        }
+        for (int i = 0; i < Content.childCount; i++)
+        {
+            if( !Content.GetChild(i).name.Contains(name))
+            {
+                Content.GetChild(i).gameObject.SetActive(false);
+            }
+            else
+            {
+                Content.GetChild(i).gameObject.SetActive(true);
+            }
+        }
+    }
+
+    public InputField ipInput;
+    #endregion
+
+    public void ExitGame()
+    {
+        Application.Quit();
+    }
+
+    #region ip 设置信息
+    public void GetIpValue()
+    {
+        ipInput.text = downLoadInfo.myJson.GetString("serverIP");
+    }
+
+    public void SetIPInfo()
+    {
+        downLoadInfo.myJson.SetValue("serverIP", ipInput.text);
+        downLoadInfo.ConnectionFunc();
+    }
+    #endregion
+}
