@@ -19,7 +19,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
 
     private string expirimentName;
 
-    private DownLoad downLoadFunc;
+    private DefaultWebDownLoad downLoadFunc;
 
     private string zipName;//需要下载的压缩包名
 
@@ -35,7 +35,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
     }
     void Start()
     {
-        downLoadFunc = GameObject.FindGameObjectWithTag("DownLoad").GetComponent<DownLoad>();
+        downLoadFunc = GameObject.FindGameObjectWithTag("DownLoad").GetComponent<DefaultWebDownLoad>();
     }
     //设置名字
     public void SetName(string _name)
@@ -155,7 +155,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
 
     IEnumerator GetStateInfo()
     {
-        while (downLoadFunc.myInfo == DownLoad.StateInfo.DownLoading || downLoadFunc.myInfo == DownLoad.StateInfo.UnZip)
+        while (downLoadFunc.myInfo == DefaultWebDownLoad.StateInfo.DownLoading || downLoadFunc.myInfo == DefaultWebDownLoad.StateInfo.UnZip)
         {
             yield return new WaitForEndOfFrame();
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class InspectorControl : MonoBehaviour
 {
-    public DownLoad downLoadInfo;
+    public DefaultWebDownLoad downLoadInfo;
     public Transform Content;
     public InputField ipInput;
 	void Start ()
