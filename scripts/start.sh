@@ -3,5 +3,5 @@
 set -e
 cd "$(dirname "$0")/.."
 scripts/prepare.sh
-dotnet build start -nologo -v q -clp:ErrorsOnly
+dotnet build start -nologo -v q >/tmp/start-build.log || { cat /tmp/start-build.log; exit 1; }
 exec mono start/bin/Debug/net48/Start.exe "$@"

@@ -220,6 +220,7 @@ public class DefaultWebDownLoad : MonoBehaviour
             percent = www.progress * 100;
             yield return new WaitForEndOfFrame();
         }
+        percent = www.progress * 100;
         byte[] results = www.bytes;
         FileStream outputStream = new FileStream(newFileName, FileMode.Create);
         outputStream.Write(results, 0, results.Length);

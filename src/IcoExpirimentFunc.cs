@@ -113,9 +113,9 @@ public class IcoExpirimentFunc : MonoBehaviour {
         for (int i = 0; i < processes.Length; i++)
         {
             string processStr = processes[i].ProcessName;
-            if (processStr.Length > 4)
+            if (processStr.Length >= 8)
             {
-                processStr = processStr.Substring(0, 4);
+                processStr = processStr.Substring(0, 8);
                 if (processStr == "ZALLAFEN")
                 {
                     return false;

@@ -169,9 +169,9 @@ public class Ico_defaultWebFunc : MonoBehaviour
         for (int i = 0; i < tasklist.Length; i++)
         {
             string tempname = tasklist[i].ProcessName;
-            if (tempname.Length > 4)
+            if (tempname.Length >= 8)
             {
-                tempname = tempname.Substring(0, 4);
+                tempname = tempname.Substring(0, 8);
                 if (tempname == "ZALLAFEN")
                 {
                     //已经占用了

@@ -26,9 +26,9 @@ public class StartOnExpiriment : MonoBehaviour
         {
             string processName = temp[i].ProcessName;
 
-            if (processName.Length > 4)
+            if (processName.Length >= 8)
             {
-                processName = processName.Substring(0, 4);
+                processName = processName.Substring(0, 8);
                 if (processName == "ZALLAFEN")
                 {
                     return false;

@@ -13,17 +13,38 @@ using Xunit;
 static class Host
 {
     public static readonly string Assets = Application.streamingAssetsPath;
-    static readonly string settings = File.ReadAllText(Assets + "/UserConnectionInfo.json");
     public static StringWriter Output = new StringWriter();
 
+    public static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../"));
+
+    /// <summary>
+    /// 搭场景；先结束运行中的示例实验、清掉已下载的实验，设置文件指向 serverIP
+    /// </summary>
     public static GameObject Load(string scene, string serverIP = "127.0.0.1:8066")
     {
-        File.WriteAllText(Assets + "/UserConnectionInfo.json", settings.Replace("127.0.0.1:8066", serverIP));
+        foreach (Process experiment in Process.GetProcessesByName("ZALLAFEN01"))
+        {
+            experiment.Kill();
+            experiment.WaitForExit();
+        }
+        foreach (string folder in Directory.GetDirectories(Assets + "/FTPDownLoad/Expiriments"))
+        {
+            Directory.Delete(folder, true);
+        }
+        File.WriteAllText(Assets + "/UserConnectionInfo.json", "{\"serverIP\": \"" + serverIP + "\", \"Port\": \"8066\"}");
         Output = new StringWriter();
         Console.SetOut(Output);
         GameObject root = Program.Scene(scene);
         Player.Load(root);
         return root;
+    }
+
+    /// <summary>
+    /// 不经启动器，把服务器上的示例实验解压到 Expiriments
+    /// </summary>
+    public static void Unpack(string zipName)
+    {
+        Process.Start("7z", "x -o" + Assets + "/FTPDownLoad/Expiriments " + Repo + "stubs/server/www/8066/" + zipName + ".zip").WaitForExit();
     }
 
     public static bool RunUntil(Func<bool> done, double seconds = 10)
@@ -45,8 +66,8 @@ static class Host
     {
         foreach (string command in commands)
         {
-            Player.Command(command);
             Player.Frame();
+            Player.Command(command);
         }
     }
 
