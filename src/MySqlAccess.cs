@@ -49,6 +49,7 @@ public class MySqlAccess
         {
             query = query + ", " + col[i] + " " + colType[i];
         }
+        query = query + ", PRIMARY KEY (" + col[0] + "))";
 
         Debug.Log(query);
         return ExecuteQuery(query);
