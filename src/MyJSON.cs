@@ -466,7 +466,10 @@ public class MyJSON
 
     public void SetValue(string propertyname, string[] value)
     {
-        mJsonData[propertyname].Add(value);
+        JsonData array = mJsonData[propertyname];
+        foreach (string item in value)
+            array.Add(item);
+        mJsonData[propertyname] = array;
         Save(path);
     }
 

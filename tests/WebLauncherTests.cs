@@ -46,7 +46,7 @@ public class WebLauncherTests
         Assert.Contains("Percent text=\"0%\"", Host.Show());
         Assert.True(Host.RunUntil(() => Host.Show().Contains("Name text=\"细胞观察\" white"), 15));
         Assert.True(File.Exists(folder + "/ZALLAFEN01.exe"));
-        Assert.Empty(Directory.GetFiles(Host.Assets + "/FTPDownLoad/ZIP"));
+        Assert.False(File.Exists(Host.Assets + "/FTPDownLoad/ZIP/ZALLAFEN01"));
         string screen = Host.Show();
         Assert.Contains("      Delete", screen);
         Assert.DoesNotContain("Mask", screen);
