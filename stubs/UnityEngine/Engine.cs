@@ -402,13 +402,7 @@ namespace UnityEngine
 
         static void Remove(Object obj)
         {
-            GameObject gameObj = obj as GameObject;
-            if (gameObj == null)
-            {
-                obj.destroyed = true;
-                ((Component)obj).gameObject.components.Remove((Component)obj);
-                return;
-            }
+            GameObject gameObj = (GameObject)obj;
             foreach (GameObject part in Tree(gameObj).ToList())
             {
                 part.destroyed = true;
