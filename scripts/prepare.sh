@@ -18,9 +18,13 @@ for name in ZALLAFEN01 ZALLAFEN02; do
 done
 
 listening() { (exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null; }
-listening 8066 || nohup /usr/bin/python3 -m http.server 8066 --bind 127.0.0.1 --directory stubs/server/www >/tmp/http.log 2>&1 &
-listening 21 || nohup /usr/bin/python3 stubs/server/ftp.py >/tmp/ftp.log 2>&1 &
-listening 3306 || service mariadb start >/dev/null
+if ! listening 8066; then
+    nohup /usr/bin/python3 -m http.server 8066 --bind 127.0.0.1 --directory stubs/server/www >/tmp/http.log 2>&1 &
+fi
+if ! listening 21; then
+    nohup /usr/bin/python3 stubs/server/ftp.py >/tmp/ftp.log 2>&1 &
+fi
+listening 3306 || service mariadb start >/dev/null 2>&1
 for port in 8066 21 3306; do
     for i in $(seq 30); do listening $port && break; sleep 1; done
 done
