@@ -75,6 +75,7 @@ public class ConnectionServer : MonoBehaviour
             ftpWebRequest.Credentials = new System.Net.NetworkCredential("FTP_USER", "FTP_PASSWORD");//用户名和密码 
             ftpWebRequest.Method = "LIST";
             System.Net.FtpWebResponse response = (System.Net.FtpWebResponse)ftpWebRequest.GetResponse();
+            response.Close();
             return true;
 
         }

@@ -210,17 +210,19 @@ public class DefaultWebDownLoad : MonoBehaviour
         print(my_url);
         WWW www = new WWW(my_url);
 
-        if (www.error != null)
-        {
-            Debug.LogError("未能访问：ftpfilepath " + www.error);
-        }
-
         while (!www.isDone)
         {
             percent = www.progress * 100;
             yield return new WaitForEndOfFrame();
         }
         percent = www.progress * 100;
+        if (www.error != null)
+        {
+            Debug.LogError("未能访问：ftpfilepath " + www.error);
+            MaskObj.SetActive(false);
+            myInfo = StateInfo.normal;
+            yield break;
+        }
         byte[] results = www.bytes;
         FileStream outputStream = new FileStream(newFileName, FileMode.Create);
         outputStream.Write(results, 0, results.Length);
@@ -229,7 +231,7 @@ public class DefaultWebDownLoad : MonoBehaviour
         outputStream.Dispose();
 
         yield return new WaitForSeconds(2);
-        UnZip(zip7exePath, filePath, outPath, expiriemntName, newFileName);
+        UnZip(zip7exePath, newFileName, outPath, expiriemntName, newFileName);
     }
 
     System.Diagnostics.Process process = new System.Diagnostics.Process();
@@ -243,6 +245,7 @@ public class DefaultWebDownLoad : MonoBehaviour
     private void UnZip(string zipexepath, string strInFilePath, string strOutDirectoryPath, string expirimentNM, string deleteZipPath)
     {
         myInfo = StateInfo.UnZip;
+        process = new System.Diagnostics.Process();
         process.StartInfo.FileName = zipexepath;
         process.StartInfo.Arguments = " x \"" + strInFilePath + "\" -aoa  -o\"" + strOutDirectoryPath + "\" -r ";
         process.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
@@ -272,9 +275,9 @@ public class DefaultWebDownLoad : MonoBehaviour
         for (int i = 0; i < tasklist.Length; i++)
         {
             string tempname = tasklist[i].ProcessName;
-            if (tempname.Length > 4)
+            if (tempname.Length >= 8)
             {
-                tempname = tempname.Substring(0, 4);
+                tempname = tempname.Substring(0, 8);
                 if (tempname == "ZALLAFEN")
                 {
                     //已经占用了
@@ -331,7 +334,8 @@ public class DefaultWebDownLoad : MonoBehaviour
         }
         catch (Exception ex)
         {
-            ex.ToString();
+            Debug.LogError(ex.ToString());
+            return new string[0];
         }
         StringBuilder str = new StringBuilder();
         string lineStr = reader.ReadLine();
@@ -341,6 +345,8 @@ public class DefaultWebDownLoad : MonoBehaviour
             str.Append("\n");
             lineStr = reader.ReadLine();
         }
+        reader.Close();
+        response.Close();
         string[] finalFile = str.ToString().Split('\n');
         return finalFile;
     }

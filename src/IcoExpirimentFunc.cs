@@ -56,7 +56,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
         {
             foreach (DirectoryInfo folder in fatherFolder.GetDirectories())
             {
-                FindFile(fatherFolder + folder.ToString() + "\\ ");
+                FindFile(folder.FullName);
                 if (folder.Name == zipName)
                 {
                     myState = StateInfo.HadDown;
@@ -161,7 +161,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
         }
         unZipObj.SetActive(false);
         loadingImg.gameObject.SetActive(false);
-        myState = StateInfo.HadDown;
+        myState = downLoadFunc.myInfo == DefaultWebDownLoad.StateInfo.Completed ? StateInfo.HadDown : StateInfo.DontDown;
         SetState();
     }
 

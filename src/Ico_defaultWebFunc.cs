@@ -79,7 +79,7 @@ public class Ico_defaultWebFunc : MonoBehaviour
         {
             foreach (DirectoryInfo d in din.GetDirectories())
             {
-                FindFile(dir + d.ToString() + "\\ ");
+                FindFile(d.FullName);
                 if (d.Name == zipName)//*****在指定的路径中进行查找,若找到与其名称相同的文件夹，则设置状态为 HadDown
                 {
                     myState = StateInfo.HadDown;
@@ -228,10 +228,10 @@ public class Ico_defaultWebFunc : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
         }
-        //隐藏进度提示，切换物体的状态为 HadDown
+        //隐藏进度提示，下载解压完成则切换物体的状态为 HadDown
         unZipObj.SetActive(false);
         loadingImg.gameObject.SetActive(false);
-        myState = StateInfo.HadDown;
+        myState = downLoadFunc.myInfo == DefaultWebDownLoad.StateInfo.Completed ? StateInfo.HadDown : StateInfo.DontDown;
         SetState();
     }
 

@@ -37,9 +37,9 @@ public class MyJSON
     {
         StreamReader sr = new StreamReader(path);
         string str = sr.ReadToEnd();
-        mJsonData = JsonMapper.ToObject(str);
         sr.Close();
         sr.Dispose();
+        mJsonData = JsonMapper.ToObject(str);
     }
 
     //从网络接收文本json并解析
@@ -75,12 +75,10 @@ public class MyJSON
             File.Delete(newPath);
         }
         StreamWriter sw = fInfo.CreateText();
-        string str = mJsonData.ToJson().Replace("{", "{\n    ");
-        str = str.Replace("}],", "\n}],\n    ");
-        str = str.Replace(",\"", ",\n    \"");
-        str = str.Replace("\"}", "\"\n}");
-        str = str.Replace("]}", "]\n}    ");
-        sw.WriteLine(str);
+        JsonWriter writer = new JsonWriter(sw);
+        writer.PrettyPrint = true;
+        mJsonData.ToJson(writer);
+        sw.WriteLine();
         sw.Close();
         sw.Dispose();
     }
@@ -531,7 +529,7 @@ public class MyJSON
         JsonWriter write = new JsonWriter(sb);
         write.WriteObjectStart();
 
-        for (int i = 0; i < value01.Length; i++)
+        for (int i = 0; value01 != null && i < value01.Length; i++)
         {
             write.WritePropertyName((i + 1).ToString());
             write.WriteArrayStart();

@@ -28,7 +28,7 @@ public class SetSoftWareInfo
         RegistryKey keycompany;
         if ((keycompany = regedit.OpenSubKey(softInfoName, true)) == null)
         {
-            regedit.CreateSubKey(softInfoName);
+            regedit.CreateSubKey(softInfoName).Close();
             keycompany = regedit.OpenSubKey(softInfoName, true);
             keycompany.SetValue(keyName, starterOK);
         }
@@ -38,6 +38,8 @@ public class SetSoftWareInfo
             keycompany.SetValue(keyName, starterOK);
             
         }
+        keycompany.Close();
+        regedit.Close();
     }
 
 
@@ -47,6 +49,7 @@ public class SetSoftWareInfo
         RegistryKey keycompany;
         if ((keycompany = regedit.OpenSubKey(softInfoName, true)) == null)
         {
+            regedit.Close();
             return string.Empty;
         }
         try
@@ -60,6 +63,11 @@ public class SetSoftWareInfo
          
             return string.Empty;
         }
+        finally
+        {
+            keycompany.Close();
+            regedit.Close();
+        }
     }
 
     public void DeleteKeyValue(string keyName)
@@ -68,7 +76,7 @@ public class SetSoftWareInfo
         RegistryKey keycompany;
         if ((keycompany = regedit.OpenSubKey(softInfoName, true)) == null)
         {
-            regedit.CreateSubKey(softInfoName);
+            regedit.CreateSubKey(softInfoName).Close();
             keycompany = regedit.OpenSubKey(softInfoName, true);
             keycompany.SetValue(keyName, string.Empty);
         }
@@ -76,6 +84,8 @@ public class SetSoftWareInfo
         {
             keycompany.SetValue(keyName, string.Empty);
         }
+        keycompany.Close();
+        regedit.Close();
     }
 
    

@@ -19,6 +19,11 @@ public class TT : MonoBehaviour
             print(www.progress);
             yield return new WaitForEndOfFrame();
         }
+        if (www.error != null)
+        {
+            Debug.LogError(www.error);
+            yield break;
+        }
         byte[] bytes = www.bytes;
              FileStream outputStream = new FileStream(DownLoadTo, FileMode.Create);
         outputStream.Write(bytes, 0, bytes.Length);

@@ -35,9 +35,11 @@ public class ServerCheckTests
     [Fact]
     public void FtpListsAFolder()
     {
-        string[] lines = new GameObject("DownLoad").AddComponent<DefaultWebDownLoad>().ftp("ftp://127.0.0.1:21/", "8066", "LIST");
+        DefaultWebDownLoad download = new GameObject("DownLoad").AddComponent<DefaultWebDownLoad>();
+        string[] lines = download.ftp("ftp://127.0.0.1:21/", "8066", "LIST");
         Assert.Contains(lines, line => line.EndsWith(" ZALLAFEN01.zip"));
         Assert.Contains(lines, line => line.EndsWith(" ZALLAFEN02.zip"));
+        Assert.Empty(download.ftp("ftp://127.0.0.1:1/", "8066", "LIST"));
     }
 
     [Fact]

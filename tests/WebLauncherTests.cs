@@ -37,9 +37,12 @@ public class WebLauncherTests
         Assert.DoesNotContain("Connecting", screen);
     }
 
+    // ZIP 里留着的别的压缩包不跟着解压；同一次运行里可以再下载一个
     [Fact]
     public void DoubleClickDownloadsAndUnpacks()
     {
+        string leftover = Host.Assets + "/FTPDownLoad/ZIP/01";
+        File.Copy(Host.Repo + "stubs/server/www/8066/ZALLAFEN02.zip", leftover, true);
         Host.Load("web");
         Listed();
         Host.Do(Icon, Icon);
@@ -51,6 +54,24 @@ public class WebLauncherTests
         Assert.Contains("      Delete", screen);
         Assert.DoesNotContain("Mask", screen);
         Assert.DoesNotContain("UnZip", screen);
+        Assert.False(Directory.Exists(Host.Assets + "/FTPDownLoad/Expiriments/ZALLAFEN02"));
+        File.Delete(leftover);
+        Host.Do("click Canvas/Icons/植物光合作用", "click Canvas/Icons/植物光合作用");
+        Assert.True(Host.RunUntil(() => Host.Show().Contains("Name text=\"植物光合作用\" white"), 15));
+        Assert.True(File.Exists(Host.Assets + "/FTPDownLoad/Expiriments/ZALLAFEN02/ZALLAFEN02.exe"));
+    }
+
+    [Fact]
+    public void FailedDownloadLeavesTheIconNotDownloaded()
+    {
+        Host.Load("web");
+        Listed();
+        GameObject.FindGameObjectWithTag("DownLoad").GetComponent<DefaultWebDownLoad>().myJson.SetValue("Port", "missing");
+        Host.Do(Icon, Icon);
+        Assert.True(Host.RunUntil(() => !Host.Show().Contains("Loading")));
+        string screen = Host.Show();
+        Assert.Contains("Name text=\"细胞观察\" gray", screen);
+        Assert.DoesNotContain("Mask", screen);
     }
 
     [Fact]
