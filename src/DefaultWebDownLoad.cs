@@ -234,7 +234,7 @@ public class DefaultWebDownLoad : MonoBehaviour
         UnZip(zip7exePath, newFileName, outPath, expiriemntName, newFileName);
     }
 
-    System.Diagnostics.Process process = new System.Diagnostics.Process();
+    System.Diagnostics.Process process;
     /// <summary>
     /// 解压文件中的文件     指定 编辑器的路径，传入的文件路径，输出文件的路径
     /// 7zip exe     7-Zip
