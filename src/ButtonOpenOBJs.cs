@@ -7,9 +7,9 @@ public class ButtonOpenOBJs : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GetComponent<Button>().onClick.AddListener(CloseObj);
+        GetComponent<Button>().onClick.AddListener(OpenObj);
     }
-    void CloseObj()
+    void OpenObj()
     {
         for (int i = 0; i < copeneddObjs.Length; i++)
         {
