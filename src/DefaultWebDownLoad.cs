@@ -156,13 +156,13 @@ public class DefaultWebDownLoad : MonoBehaviour
             string fulName = downLoadList[i];
             int firstIndex = fulName.IndexOf(':');
             string originalName = fulName.Substring(0, firstIndex);
-            string md5Name = fulName.Substring(firstIndex + 1);
+            string zipName = fulName.Substring(firstIndex + 1);
             //设置名称
             instance.name = originalName;
             //设置预设件的描述
             instance.GetComponent<Ico_defaultWebFunc>().SetName(originalName);
             //设置实验的ZIP压缩包名称
-            instance.GetComponent<Ico_defaultWebFunc>().InitInfo(md5Name);
+            instance.GetComponent<Ico_defaultWebFunc>().InitInfo(zipName);
         }
 
         SetSoftWareInfo.GetInstace().SetKeyAndValue("staterState", "true");

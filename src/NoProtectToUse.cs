@@ -39,18 +39,18 @@ public class NoProtectToUse : MonoBehaviour {
         {
 
 
-            Transform temp = Instantiate(IcoPrefab, Vector3.zero, Quaternion.identity, IcoParent);
+            Transform instance = Instantiate(IcoPrefab, Vector3.zero, Quaternion.identity, IcoParent);
 
-            string nametemp = downLoadList[i];
-            int n = nametemp.IndexOf(':');
-            string name1 = nametemp.Substring(0, n);
-            string name2 = nametemp.Substring(n + 1);
+            string fulName = downLoadList[i];
+            int firstIndex = fulName.IndexOf(':');
+            string originalName = fulName.Substring(0, firstIndex);
+            string zipName = fulName.Substring(firstIndex + 1);
             
-            temp.name = name1;
-            temp.GetChild(0).GetComponent<Text>().text = name1;
+            instance.name = originalName;
+            instance.GetChild(0).GetComponent<Text>().text = originalName;
             
-            temp.GetComponent<StartOnExpiriment>().SetZipName(name2);
-            temp.GetComponent<StartOnExpiriment>().OtherExpirimentHadOn = OtherExpirimentHadOn;
+            instance.GetComponent<StartOnExpiriment>().SetZipName(zipName);
+            instance.GetComponent<StartOnExpiriment>().OtherExpirimentHadOn = OtherExpirimentHadOn;
 
 
         }
