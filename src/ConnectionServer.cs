@@ -124,14 +124,14 @@ public class ConnectionServer : MonoBehaviour
         try
         {
             Int32 ldest = inet_addr(hostip); //目的ip 
-            Int64 macinfo = new Int64();
+            Int64 macinfo = 0;
             Int32 len = 6;
-            int res = SendARP(ldest, 0, ref macinfo, ref len);
-            string dd = System.Convert.ToString(macinfo, 16).PadLeft(12, '0');
-            macAddress = dd.Substring(0, 2).ToUpper();
-            for (int i = 2; i < dd.Length; i += 2)
+            SendARP(ldest, 0, ref macinfo, ref len);
+            string macHex = System.Convert.ToString(macinfo, 16).PadLeft(12, '0');
+            macAddress = macHex.Substring(0, 2).ToUpper();
+            for (int i = 2; i < macHex.Length; i += 2)
             {
-                macAddress = dd.Substring(i, 2).ToUpper() + "-" + macAddress;
+                macAddress = macHex.Substring(i, 2).ToUpper() + "-" + macAddress;
             }
         }
         catch (Exception Err)

@@ -85,8 +85,7 @@ public class DefaultWebDownLoad : MonoBehaviour
     IEnumerator StartConnection()
     {
         yield return new WaitForSeconds(1);
-        bool canconnection = CanConnectionHTTP();
-        if (canconnection)
+        if (CanConnectionHTTP())
         {
             print("网址连接成功");
             //生成对应的实例Ico
@@ -347,8 +346,7 @@ public class DefaultWebDownLoad : MonoBehaviour
         }
         reader.Close();
         response.Close();
-        string[] finalFile = str.ToString().Split('\n');
-        return finalFile;
+        return str.ToString().Split('\n');
     }
 
 

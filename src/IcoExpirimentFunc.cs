@@ -63,7 +63,7 @@ public class IcoExpirimentFunc : MonoBehaviour {
                 }
             }
         }
-        catch (Exception e)
+        catch (Exception)
         {
         }
         SetState();

@@ -8,7 +8,7 @@ public class Ico_defaultWebFunc : MonoBehaviour
 {
     #region  状态说明
     /// <summary>
-    /// 状态0      Dont   惩罚表示尚未下载
+    /// 状态0      Dont   状态表示尚未下载
     /// 状态1      Had  状态表示已经进行了下载以及解压操作
     /// </summary>
     public Sprite DontDownSprite;
@@ -86,9 +86,8 @@ public class Ico_defaultWebFunc : MonoBehaviour
                 }
             }
         }
-        catch (System.Exception ee)
+        catch (System.Exception)
         {
-            ee.ToString();
         }
 
         SetState();

@@ -96,8 +96,7 @@ public class MyJSON
         }
         else if (mJsonItem(name).IsDouble)
         {
-            double tempV = (double)mJsonItem(name);
-            return (float)tempV;
+            return (float)(double)mJsonItem(name);
         }
         else if (mJsonItem(name).IsBoolean)
         {
@@ -362,8 +361,7 @@ public class MyJSON
         try
         {
 
-            float value =float.Parse(mJsonItem(name).ToString());
-            return value;
+            return float.Parse(mJsonItem(name).ToString());
         }
         catch (Exception)
         {
@@ -376,8 +374,7 @@ public class MyJSON
         try
         {
 
-            float value = float.Parse(mJsonItem(name)[0][valueName].ToString());
-            return value;
+            return float.Parse(mJsonItem(name)[0][valueName].ToString());
         }
         catch (Exception)
         {
@@ -508,7 +505,6 @@ public class MyJSON
     public string SaveCutScreenPath()
     {
         string path = string.Empty;
-        string myReturnString = string.Empty;
 
         System.Windows.Forms.FolderBrowserDialog folderDlg = new System.Windows.Forms.FolderBrowserDialog();
         folderDlg.Description = "选择文件夹";//备注  
@@ -518,9 +514,7 @@ public class MyJSON
         {
             path = folderDlg.SelectedPath;
         }
-        myReturnString = path.Replace("\\", "/");
-       
-        return myReturnString;
+        return path.Replace("\\", "/");
     }
 
     public void WriteJsonToFile(string mypath, string fileName,double[] value01 = null,double[] value02=null,double[] value03 =null, double[] value04 = null)

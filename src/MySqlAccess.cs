@@ -28,7 +28,7 @@ public class MySqlAccess
         }
         catch (Exception e)
         {
-            throw new Exception("Connect to the server failed" + e.Message.ToString());
+            throw new Exception("Connect to the server failed" + e.Message);
         }
 
     }
@@ -188,10 +188,7 @@ public class MySqlAccess
             }
             catch (Exception e)
             {
-                throw new Exception("SQL:" + sqlString + "/n" + e.Message.ToString());
-            }
-            finally
-            {
+                throw new Exception("SQL:" + sqlString + "/n" + e.Message);
             }
             return ds;
         }
